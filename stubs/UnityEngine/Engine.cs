@@ -91,7 +91,7 @@ public class GameObject : Object
         GameObject copy = new GameObject(newName);
         copy.transform.parent = parent;
         foreach (Component c in components) copy.Attach(c.Copy());
-        foreach (Transform child in transform.children.ToArray()) child.gameObject.Clone(child.gameObject.name, copy.transform);
+        foreach (Transform child in transform.children) child.gameObject.Clone(child.gameObject.name, copy.transform);
         return copy;
     }
 
