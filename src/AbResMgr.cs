@@ -162,6 +162,7 @@ public class AbResMgr
             {
                 ac.doPostLoad(ac.resName, pwww.assetBundle);
             }
+            pwww.Dispose();
             
         }
         else

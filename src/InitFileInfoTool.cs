@@ -82,7 +82,7 @@ public class InitFileInfoTool
         }
         else
         {
-            Finish();
+            ResmgrNative.Instance.WaitForTaskFinish(Finish);
         }
     }
     private void onDownLoadFinish()

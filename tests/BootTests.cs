@@ -107,7 +107,7 @@ public class BootTests : IDisposable
     [Fact]
     public void FileThatNoServerHasIsReportedAndGameStartsOnce()
     {
-        Boot(Ver + "common/none.txt 0123456789abcdef0123456789abcdef 5\n");
+        Boot("common/none.txt 0123456789abcdef0123456789abcdef 5\n" + Ver);
         Frames(30);
         Assert.Single(logs, "Log:GameData 已启动");
         Assert.True(Reported("common/none.txt"));
