@@ -34,7 +34,7 @@ public class BaseCheckDownLoad
                     {
                         if (remoteInfo.hash != localInfo.hash || remoteInfo.length != localInfo.size)
                         {
-                            ReportTool.SendErrorAsset(localInfo.name.ToString(), localInfo.size.ToString(), localInfo.hash.ToString());
+                            ReportTool.SendErrorAsset(localInfo.name, localInfo.size.ToString(), localInfo.hash);
                         }
                     }
                 }

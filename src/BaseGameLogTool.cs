@@ -37,7 +37,7 @@ public class BaseGameLogTool : MonoBehaviour
         popItem.transform.parent = Driver.Instance.UIRoot.transform; ;
         popItem.transform.localPosition = Vector3.zero - new Vector3(0, 300, 0);
         popItem.transform.localScale = Vector3.one;
-        UILabel label = popItem.transform.Find("Label").GetComponent<UILabel>() as UILabel;
+        UILabel label = popItem.transform.Find("Label").GetComponent<UILabel>();
         label.text = str;
     }
 

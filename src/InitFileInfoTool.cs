@@ -41,7 +41,7 @@ public class InitFileInfoTool
 
     public void BeginLoadRes()
     {
-        downLoadList = ResmgrNative.Instance.GetLocaloadRes(copyGroups) as IList<LocalVersion.ResInfo>;
+        downLoadList = ResmgrNative.Instance.GetLocaloadRes(copyGroups);
         total = downLoadList.Count;
         if (downLoadList.Count > 0)
         {

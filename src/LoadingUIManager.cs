@@ -14,7 +14,7 @@ public class LoadingUIManager : MonoBehaviour
     void Awake()
     {
         instance = this;
-        loadingState = transform.Find("Label").GetComponent<UILabel>() as UILabel;
+        loadingState = transform.Find("Label").GetComponent<UILabel>();
     }
 
     void Start()
