@@ -175,7 +175,7 @@ public class AbResMgr
     {
         using (Stream fs = File.OpenRead(filePath))
         {
-            byte[] bytes; bytes = new byte[fs.Length];
+            byte[] bytes = new byte[fs.Length];
             fs.Read(bytes, 0, (int)fs.Length);
             return bytes;
         }

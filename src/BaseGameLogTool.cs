@@ -34,7 +34,7 @@ public class BaseGameLogTool : MonoBehaviour
         Object resource = Resources.Load("DebugPopItem");
 
         popItem = Instantiate(resource) as GameObject;
-        popItem.transform.parent = Driver.Instance.UIRoot.transform; ;
+        popItem.transform.parent = Driver.Instance.UIRoot.transform;
         popItem.transform.localPosition = Vector3.zero - new Vector3(0, 300, 0);
         popItem.transform.localScale = Vector3.one;
         UILabel label = popItem.transform.Find("Label").GetComponent<UILabel>();
