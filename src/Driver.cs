@@ -46,7 +46,7 @@ public class Driver : MonoBehaviour
         
         Instance = this;
 		//不允许Sleep
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
         //设置不销毁
         DontDestroyOnLoad(gameObject);
 

@@ -223,6 +223,11 @@ public static class Screen
     public static int sleepTimeout;
 }
 
+public static class SleepTimeout
+{
+    public const int NeverSleep = -1;
+}
+
 public static class PlayerPrefs
 {
     static Dictionary<string, string> keys = new Dictionary<string, string>();
